@@ -214,7 +214,7 @@ namespace Dbasic
       var__main_speed = "0";
       return "";
     }
-    private string __main_prestart()
+    private string __main_prestart(string var__main_ps)
     {
       try
       {
@@ -735,7 +735,7 @@ namespace Dbasic
       htSubs.Add("__main_direcagain", new b4p.del0(__main_direcagain));
       htSubs.Add("__io_mykey", new b4p.del1(__io_mykey));
       htSubs.Add("__io_inputline", new b4p.del1(__io_inputline));
-      htSubs.Add("__main_prestart", new b4p.del0(__main_prestart));
+      htSubs.Add("__main_prestart", new b4p.del1(__main_prestart));
       __emailer_form1 = new Dbasic.EnhancedControls.CEnhancedForm(this);
       __emailer_form1.name = "__emailer_form1";
       __emailer_form1.Text = "Form1";
