@@ -231,6 +231,10 @@ namespace Dbasic
     {
       try
       {
+        var__updater_myappname = "Wack-a-Mole";
+        var__updater_myappexe = System.IO.Path.Combine(b4pdir, "WackAMole.exe");
+        var__updater_pversion = "1.0";
+        var__updater_upd = "wackupdate.txt";
         var__io_speech = "false";
         __io_show("Wack-a-Mole", "wack");
         __io_printwithnotime("wack-a-mole");
@@ -242,6 +246,7 @@ namespace Dbasic
         wackTimer.AddEvents();
         ((CEnhancedTimer)htControls["__main_wack"]).Interval = 1500;
         __main_intro();
+        __updater_check();
       }
       catch (System.Exception ex)
       {
@@ -736,6 +741,7 @@ namespace Dbasic
       htSubs.Add("__io_mykey", new b4p.del1(__io_mykey));
       htSubs.Add("__io_inputline", new b4p.del1(__io_inputline));
       htSubs.Add("__main_prestart", new b4p.del1(__main_prestart));
+      htSubs.Add("__updater_closefeatures_click", new b4p.del0(__updater_closefeatures_click));
       __emailer_form1 = new Dbasic.EnhancedControls.CEnhancedForm(this);
       __emailer_form1.name = "__emailer_form1";
       __emailer_form1.Text = "Form1";

@@ -18,7 +18,6 @@ namespace Dbasic
         {
           var__updater_s = ((var__updater_s == "" ? 0D : double.Parse(var__updater_s, cul)) - 1d).ToString(cul);
         }
-        var__updater_s = ((var__updater_s == "" ? 0D : double.Parse(var__updater_s, cul)) - 1d).ToString(cul);
         // strip off file name
         functionResult = Other.SubString(var__updater_f, 0, (int)(var__updater_s == "" ? 0D : double.Parse(var__updater_s, cul)));
       }
@@ -286,6 +285,18 @@ namespace Dbasic
       catch (System.Exception ex)
       {
         ShowError(ex, "__updater_showfeatures");
+      }
+      return "";
+    }
+    private string __updater_closefeatures_click()
+    {
+      try
+      {
+        __updater_features.close();
+      }
+      catch (System.Exception ex)
+      {
+        ShowError(ex, "__updater_closefeatures_click");
       }
       return "";
     }
