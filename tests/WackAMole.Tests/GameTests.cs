@@ -17,6 +17,16 @@ namespace WackAMole.Tests
       return letter == 'a' ? 'b' : 'a';
     }
 
+    // Starts the program and answers n to the directions: a game round begins.
+    private static Player NewGame()
+    {
+      Player player = new Player();
+      player.Expect(Player.Intro);
+      player.Press('n');
+      player.Expect("Sound out.wav");
+      return player;
+    }
+
     [Fact]
     public void DirectionsAskAgainOnOtherKeysAndAnyKeyAfterThemStartsTheGame()
     {
@@ -36,11 +46,8 @@ namespace WackAMole.Tests
     [Fact]
     public void HitsAndMissesPlayOutUntilTheThirdMissEndsTheGame()
     {
-      using (Player player = new Player())
+      using (Player player = NewGame())
       {
-        player.Expect(Player.Intro);
-        player.Press('n');
-        player.Expect("Sound out.wav");
         Assert.Equal(1500, player.Control<Timer>("__main_wack").Interval);
         player.Press(player.Letter());
         player.Expect(Hit);
@@ -57,11 +64,8 @@ namespace WackAMole.Tests
     [Fact]
     public void EveryTwentyHitsSpeedUpAndAHundredWin()
     {
-      using (Player player = new Player())
+      using (Player player = NewGame())
       {
-        player.Expect(Player.Intro);
-        player.Press('n');
-        player.Expect("Sound out.wav");
         string[] speeds = { "two", "three", "four", "five" };
         int[] intervals = { 1300, 1000, 800, 600 };
         for (int i = 0; i < 4; i++)
@@ -86,11 +90,8 @@ namespace WackAMole.Tests
     [Fact]
     public void PlayAgainStartsAFreshGameOrSaysLater()
     {
-      using (Player player = new Player())
+      using (Player player = NewGame())
       {
-        player.Expect(Player.Intro);
-        player.Press('n');
-        player.Expect("Sound out.wav");
         player["var__main_errors"] = "2";
         player["var__main_speed"] = "30";
         player.Letter();
