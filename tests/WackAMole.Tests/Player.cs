@@ -29,6 +29,7 @@ namespace WackAMole.Tests
       "Sound out.wav", "Sound laugh.wav", "Sound bonk.wav", "Sound in.wav", "Sound welcome.wav"
     };
     private static readonly StringBuilder output = new StringBuilder();
+    // Synchronized: its writes, and the reads below that lock it, take turns.
     private static readonly TextWriter log = TextWriter.Synchronized(new StringWriter(output));
     private const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
 
@@ -55,7 +56,7 @@ namespace WackAMole.Tests
       {
         File.WriteAllText(marker, "");
       }
-      lock (output)
+      lock (log)
       {
         start = output.Length;
       }
@@ -111,7 +112,7 @@ namespace WackAMole.Tests
     {
       get
       {
-        lock (output)
+        lock (log)
         {
           return output.ToString(start, output.Length - start).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         }
