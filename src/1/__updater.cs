@@ -218,7 +218,7 @@ namespace Dbasic
           GC.Collect();
         }
         System.IO.File.Delete(System.IO.Path.Combine(b4pdir, var__updater_upd));
-        var__updater_temp = var__updater_s.Split("\r\n".ToCharArray());
+        var__updater_temp = var__updater_s.Split(new string[] { "\r\n", "\r", "\n" }, System.StringSplitOptions.None);
         if (!CompareEqual(var__updater_pversion, ((string[])var__updater_temp)[0]))
         {
           var__updater_answer = ((int)MessageBox.Show(var__updater_myappname + " version " + ((string[])var__updater_temp)[0] + " is now available! Would you like to read the changes and enhancements?", "Updater", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)).ToString(cul);

@@ -37,7 +37,7 @@ namespace WackAMole.Tests
         {
           entry.Write("new moles");
         }
-        server.Write("wackupdate.txt", "1.1\nwack.zip\n" + local + "\nFaster moles.");
+        server.Write("wackupdate.txt", "1.1\r\nwack.zip\r\n" + local + "\r\nFaster moles.");
         player.Answer("No", "No");
         player.Click("Options", "Check for Updates");
         player.Expect(Updater, Downloader);
