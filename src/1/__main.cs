@@ -649,6 +649,8 @@ namespace Dbasic
       {
         var__main_speed = "0";
         var__main_errors = "0";
+        var__main_win = "false";
+        ((CEnhancedTimer)htControls["__main_wack"]).Interval = 1500;
         __main_game_begin();
       }
       catch (System.Exception ex)

@@ -7,6 +7,11 @@ namespace WackAMole.Tests
   {
     private static readonly string[] Miss = { "Sound in.wav", "Sound laugh.wav", "Sound slow.wav", "Sound out.wav" };
     private static readonly string[] Hit = { "Sound bonk.wav", "Sound in.wav", "Sound ow.wav" };
+    private static readonly string[] Won =
+    {
+      "Sound out.wav", "Sound bonk.wav", "Sound in.wav", "Sound out.wav", "Sound bonk.wav", "Sound in.wav",
+      "Sound out.wav", "Sound bonk.wav", "Sound in.wav", "Sound win.wav"
+    };
     private static readonly string[] Lost =
     {
       "Sound in.wav", "Sound laugh.wav", "Sound slow.wav", "Sound laugh.wav", "Sound laugh.wav", "Sound laugh.wav", "Sound lost.wav"
@@ -79,8 +84,7 @@ namespace WackAMole.Tests
         player["var__main_speed"] = "99";
         player.Press(player.Letter());
         player.Expect(Hit);
-        player.Expect("Sound out.wav", "Sound bonk.wav", "Sound in.wav", "Sound out.wav", "Sound bonk.wav", "Sound in.wav",
-          "Sound out.wav", "Sound bonk.wav", "Sound in.wav", "Sound win.wav");
+        player.Expect(Won);
         player.Press('n');
         player.Expect("Sound clap.wav", "Sound later.wav");
         player.Idle();
@@ -93,7 +97,10 @@ namespace WackAMole.Tests
       using (Player player = NewGame())
       {
         player["var__main_errors"] = "2";
-        player["var__main_speed"] = "30";
+        player["var__main_speed"] = "19";
+        player.Press(player.Letter());
+        player.Expect(Hit);
+        player.Expect("Sound two.wav", "Sound out.wav");
         player.Letter();
         player.Expect(Lost);
         player.Press('x');
@@ -101,6 +108,13 @@ namespace WackAMole.Tests
         player.Press('y');
         player.Expect("Sound playagain.wav", "Sound out.wav");
         Assert.Equal("0", player["var__main_speed"]);
+        Assert.Equal(1500, player.Control<Timer>("__main_wack").Interval);
+        player["var__main_speed"] = "99";
+        player.Press(player.Letter());
+        player.Expect(Hit);
+        player.Expect(Won);
+        player.Press('y');
+        player.Expect("Sound playagain.wav", "Sound out.wav");
         player.Letter();
         player.Expect(Miss);
         player["var__main_errors"] = "2";
