@@ -22,6 +22,14 @@ namespace WackAMole.Tests
       return letter == 'a' ? 'b' : 'a';
     }
 
+    // Sets the hits so far and hits the next mole.
+    private static void HitAfter(Player player, int hits)
+    {
+      player["var__main_speed"] = hits.ToString();
+      player.Press(player.Letter());
+      player.Expect(Hit);
+    }
+
     // Starts the program and answers n to the directions: a game round begins.
     private static Player NewGame()
     {
@@ -75,15 +83,11 @@ namespace WackAMole.Tests
         int[] intervals = { 1300, 1000, 800, 600 };
         for (int i = 0; i < 4; i++)
         {
-          player["var__main_speed"] = (19 + 20 * i).ToString();
-          player.Press(player.Letter());
-          player.Expect(Hit);
+          HitAfter(player, 19 + 20 * i);
           player.Expect("Sound " + speeds[i] + ".wav", "Sound out.wav");
           Assert.Equal(intervals[i], player.Control<Timer>("__main_wack").Interval);
         }
-        player["var__main_speed"] = "99";
-        player.Press(player.Letter());
-        player.Expect(Hit);
+        HitAfter(player, 99);
         player.Expect(Won);
         player.Press('n');
         player.Expect("Sound clap.wav", "Sound later.wav");
@@ -97,9 +101,7 @@ namespace WackAMole.Tests
       using (Player player = NewGame())
       {
         player["var__main_errors"] = "2";
-        player["var__main_speed"] = "19";
-        player.Press(player.Letter());
-        player.Expect(Hit);
+        HitAfter(player, 19);
         player.Expect("Sound two.wav", "Sound out.wav");
         player.Letter();
         player.Expect(Lost);
@@ -109,9 +111,7 @@ namespace WackAMole.Tests
         player.Expect("Sound playagain.wav", "Sound out.wav");
         Assert.Equal("0", player["var__main_speed"]);
         Assert.Equal(1500, player.Control<Timer>("__main_wack").Interval);
-        player["var__main_speed"] = "99";
-        player.Press(player.Letter());
-        player.Expect(Hit);
+        HitAfter(player, 99);
         player.Expect(Won);
         player.Press('y');
         player.Expect("Sound playagain.wav", "Sound out.wav");
