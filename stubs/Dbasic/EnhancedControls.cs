@@ -1,6 +1,6 @@
 // Replacement for the Basic4ppc runtime's enhanced controls (namespace Dbasic.EnhancedControls):
 // Windows Forms controls that call the b4p's subs "<name>_<event>" where they exist. Written from
-// how src/1/ uses them.
+// how src/ uses them.
 using System;
 using System.Collections;
 using System.Drawing;

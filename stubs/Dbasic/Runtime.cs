@@ -1,5 +1,5 @@
 // Replacement for the Basic4ppc runtime's helpers (namespace Dbasic) that the generated code calls:
-// written from how src/1/ uses them. Other.Sound stands in for the device's speaker: it prints
+// written from how src/ uses them. Other.Sound stands in for the device's speaker: it prints
 // "Sound <file name>" to standard output.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Replacement for the Basic4ppc library Bitwise. Written from how src/1/ calls it.
+// Replacement for the Basic4ppc library Bitwise. Written from how src/ calls it.
 namespace Bitwise
 {
   public class Bitwise

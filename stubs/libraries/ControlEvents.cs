@@ -1,5 +1,5 @@
 // Replacement for the Basic4ppc library ControlEvents: raises GotFocus, with the ControlEvents
-// object as sender, when its control gets the focus. Written from how src/1/ calls it.
+// object as sender, when its control gets the focus. Written from how src/ calls it.
 using System;
 using System.Windows.Forms;
 

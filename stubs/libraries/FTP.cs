@@ -1,5 +1,5 @@
 // Replacement for the Basic4ppc library FTP: real FTP through System.Net's FtpWebRequest, to the
-// host and with the credentials given to Open. Written from how src/1/ calls it.
+// host and with the credentials given to Open. Written from how src/ calls it.
 using System.IO;
 using System.Net;
 

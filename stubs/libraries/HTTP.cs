@@ -1,5 +1,5 @@
 // Replacement for the Basic4ppc library HTTP: real HTTP requests through System.Net.
-// Written from how src/1/ calls it.
+// Written from how src/ calls it.
 using System.IO;
 
 namespace HTTP

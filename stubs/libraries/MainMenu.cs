@@ -1,5 +1,5 @@
 // Replacement for the Basic4ppc library MainMenu: a form's menu bar of Windows Forms menu items.
-// Written from how src/1/ calls it.
+// Written from how src/ calls it.
 using System;
 
 namespace MainMenu

@@ -1,5 +1,5 @@
 // Replacement for the Basic4ppc library dzZipLib: unpacks a zip file through System.IO.Compression.
-// Written from how src/1/ calls it.
+// Written from how src/ calls it.
 using System.IO;
 using System.IO.Compression;
 
