@@ -112,10 +112,10 @@ namespace Dbasic
             {
               CEnhancedObject.htShemotAzamim.Remove(htControls["__updater_hw"]);
             }
-            __updater_hw = new System.Hardware();
+            __updater_hw = new Hardware.Hardware();
             htControls["__updater_hw"] = __updater_hw;
             CEnhancedObject.htShemotAzamim[__updater_hw] = "__updater_hw";
-            System.Hardware.RunAppAtTime(System.IO.Path.Combine(b4pdir, "TrySendingAgain.exe"), System.DateTime.Now.AddSeconds(20).Ticks);
+            Hardware.Hardware.RunAppAtTime(System.IO.Path.Combine(b4pdir, "TrySendingAgain.exe"), System.DateTime.Now.AddSeconds(20).Ticks);
             MessageBox.Show("We are sorry, but we are unable to send your message at this time. Your machine will keep trying. You can still use your machine normally.", "Emailer", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
             return "";
           }
@@ -236,10 +236,10 @@ namespace Dbasic
           {
             CEnhancedObject.htShemotAzamim.Remove(htControls["__updater_hw"]);
           }
-          __updater_hw = new System.Hardware();
+          __updater_hw = new Hardware.Hardware();
           htControls["__updater_hw"] = __updater_hw;
           CEnhancedObject.htShemotAzamim[__updater_hw] = "__updater_hw";
-          System.Hardware.RunAppAtTime(System.IO.Path.Combine(b4pdir, "TrySendingErrorAgain.exe"), System.DateTime.Now.AddSeconds(20).Ticks);
+          Hardware.Hardware.RunAppAtTime(System.IO.Path.Combine(b4pdir, "TrySendingErrorAgain.exe"), System.DateTime.Now.AddSeconds(20).Ticks);
           return "";
         }
         local__emailer_softwaremessage = 1;

@@ -103,10 +103,10 @@ namespace Dbasic
         {
           CEnhancedObject.htShemotAzamim.Remove(htControls["__updater_hw"]);
         }
-        __updater_hw = new System.Hardware();
+        __updater_hw = new Hardware.Hardware();
         htControls["__updater_hw"] = __updater_hw;
         CEnhancedObject.htShemotAzamim[__updater_hw] = "__updater_hw";
-        System.Hardware.RunAppAtTime(var__updater_myappexe, System.DateTime.Now.AddSeconds(5).Ticks);
+        Hardware.Hardware.RunAppAtTime(var__updater_myappexe, System.DateTime.Now.AddSeconds(5).Ticks);
         if (mainForm != null)
         {
           mainForm.Close();

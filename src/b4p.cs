@@ -75,7 +75,7 @@ namespace Dbasic
     private HTTP.WebResponse __emailer_response;
     private HTTP.WebRequest __emailer_request;
     private Bitwise.Bitwise __emailer_bw;
-    private System.Hardware __updater_hw;
+    private Hardware.Hardware __updater_hw;
     private FTP.FTP __updater_files;
     private string var__io_k = "";
     private string var__io_spch = "";

@@ -1,6 +1,8 @@
 // Stand-in for the Basic4ppc library Hardware: the device's scheduler that starts a program at a
 // time is not rebuilt; RunAppAtTime prints "RunAppAtTime <path> <time>" to standard output.
-namespace System
+using System;
+
+namespace Hardware
 {
   public class Hardware
   {
