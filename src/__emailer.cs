@@ -79,7 +79,7 @@ namespace Dbasic
           char current = var__emailer_m[theindex];
           if (!char.IsDigit(current) && !char.IsLetter(current))
           {
-            var__emailer_s = var__emailer_s + "%" + __emailer_bw.DecToHex((int)current);
+            var__emailer_s = var__emailer_s + "%" + __emailer_bw.DecToHex(current);
           }
           else
           {

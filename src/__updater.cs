@@ -66,10 +66,9 @@ namespace Dbasic
           {
             MessageBox.Show("The uppdate wasn't installed. It will try again when you restart the program.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
             local__updater_getdown = 3;
-            object zip = __updater_dzip;
-            if (zip is System.IDisposable)
+            if (__updater_dzip is System.IDisposable)
             {
-              ((System.IDisposable)zip).Dispose();
+              ((System.IDisposable)__updater_dzip).Dispose();
             }
             return "";
           }
